@@ -13,12 +13,10 @@ using UnityEngine.Video;
 public class Scene
 {
     public GameObject navBar, videosButton, settingsButton, windows, settings, videos, player, screen, controls,
-        seekBar, seeking, playPause, volume, mute, scaledButtons, tilePrefab;
-    public JSONConfigFile configFile;
+        seekBar, seeking, playPause, volume, mute, scaledButtons;
     public VideoDatabase videoDatabase;
     public TMP_InputField folderField, searchField;
     public Button updateButton, closeButton;
-    public SpawnVideoTiles videoTiles;
     public VideoPlayer videoPlayer;
     public Fullscreen toFullscreen, backToWindow;
     public TextMeshProUGUI timer;
@@ -67,7 +65,7 @@ public class Scene
         globalProperties.AddComponent<GlobalProperties>();
         GameObject database = Make("VideoDatabase");
         database.tag = "VideoDatabase";
-        scene.configFile = database.AddComponent<JSONConfigFile>();
+        JSONConfigFile configFile = database.AddComponent<JSONConfigFile>();
         VideoDatabase videoDatabase = scene.videoDatabase = database.AddComponent<VideoDatabase>();
         database.AddComponent<MediaCreatedDate>();
         NavigatorManager navigatorManager = Make("NavigatorManager").AddComponent<NavigatorManager>();
@@ -88,7 +86,7 @@ public class Scene
         logText.videoDatabase = videoDatabase;
         scene.folderField.onEndEdit.AddListener(text => logText.SetFolderPathFromObjectInputField());
         scene.updateButton = Make("UpdateButton", scene.settings).AddComponent<Button>();
-        scene.updateButton.onClick.AddListener(scene.configFile.WriteConfigFile);
+        scene.updateButton.onClick.AddListener(configFile.WriteConfigFile);
         scene.updateButton.onClick.AddListener(videoDatabase.UpdateDatabase);
         scene.videos = Make("Videos", scene.windows);
         SearchVideos search = scene.videos.AddComponent<SearchVideos>();
@@ -98,7 +96,7 @@ public class Scene
         GameObject scrollView = Make("ScrollView", scene.videos);
         scrollView.AddComponent<ScrollRect>();
         GameObject content = Make("Content", scrollView);
-        scene.videoTiles = content.AddComponent<SpawnVideoTiles>();
+        SpawnVideoTiles videoTiles = content.AddComponent<SpawnVideoTiles>();
         mainWindows.mainWindows = new List<GameObject> { scene.settings, scene.videos };
 
         scene.player = Make("Player");
@@ -129,9 +127,10 @@ public class Scene
         playPauseButton.onClick.AddListener(videoControls.PausePlay);
         playPauseButton.onClick.AddListener(switchImages.ToggleImages);
         scene.volume = Make("Volume", scene.controls);
+        Slider volumeSlider = scene.volume.AddComponent<Slider>();
         VolumeControls volumeControls = scene.volume.AddComponent<VolumeControls>();
         volumeControls.videoPlayer = scene.videoPlayer;
-        volumeControls.slider = scene.volume.AddComponent<Slider>();
+        volumeControls.slider = volumeSlider;
         EventTrigger volumeTrigger = scene.volume.AddComponent<EventTrigger>();
         On(volumeTrigger, EventTriggerType.PointerDown, volumeControls.BeingDragged);
         On(volumeTrigger, EventTriggerType.PointerUp, volumeControls.StoppedDragging);
@@ -155,27 +154,27 @@ public class Scene
         videoDatabase.videoPlayer = scene.videoPlayer;
         videoDatabase.videoPlayerComponents = new List<GameObject> { scene.player };
         search.videoDatabase = videoDatabase;
-        search.spawnVideo = scene.videoTiles;
+        search.spawnVideo = videoTiles;
         playVideo.videoPlayer = videoDatabase.videoPlayer;
         playVideo.videoPlayerComponentsToActivate = videoDatabase.videoPlayerComponents;
-        scene.videoTiles.videoDatabase = videoDatabase;
-        scene.videoTiles.videoParent = content.transform;
+        videoTiles.videoDatabase = videoDatabase;
+        videoTiles.videoParent = content.transform;
 
         // Prefabs are kept out of the scene: never active there
         GameObject prefabs = Make("Prefabs");
         prefabs.SetActive(false);
-        scene.tilePrefab = scene.videoTiles.videoTilePrefab = Make("Tile", prefabs);
-        scene.tilePrefab.AddComponent<Button>();
-        scene.tilePrefab.AddComponent<EventTrigger>();
-        scene.tilePrefab.AddComponent<ScrollRectRedirect>();
-        VideoLocation location = scene.tilePrefab.AddComponent<VideoLocation>();
-        location.button = scene.tilePrefab.GetComponent<Button>();
-        GameObject thumbnail = Make("Thumbnail", scene.tilePrefab);
+        GameObject tilePrefab = videoTiles.videoTilePrefab = Make("Tile", prefabs);
+        tilePrefab.AddComponent<Button>();
+        tilePrefab.AddComponent<EventTrigger>();
+        tilePrefab.AddComponent<ScrollRectRedirect>();
+        VideoLocation location = tilePrefab.AddComponent<VideoLocation>();
+        location.button = tilePrefab.GetComponent<Button>();
+        GameObject thumbnail = Make("Thumbnail", tilePrefab);
         thumbnail.AddComponent<RawImage>();
         thumbnail.AddComponent<LoadThumbnail>();
-        Make("Frame", scene.tilePrefab).AddComponent<CutoutMaskUI>();
-        location.videoTitle = Make("Title", scene.tilePrefab).AddComponent<TextMeshProUGUI>();
-        location.videoLength = Make("Length", scene.tilePrefab).AddComponent<TextMeshProUGUI>();
+        Make("Frame", tilePrefab).AddComponent<CutoutMaskUI>();
+        location.videoTitle = Make("Title", tilePrefab).AddComponent<TextMeshProUGUI>();
+        location.videoLength = Make("Length", tilePrefab).AddComponent<TextMeshProUGUI>();
 
         GameObject videoList = Make("VideoList", prefabs);
         VideoListManager listManager = videoList.AddComponent<VideoListManager>();
@@ -185,7 +184,7 @@ public class Scene
         listScrollView.AddComponent<ScrollRect>();
         GameObject listContent = Make("Content", listScrollView);
         listManager.spawnVideo = listContent.AddComponent<SpawnVideoTiles>();
-        listManager.spawnVideo.videoTilePrefab = scene.tilePrefab;
+        listManager.spawnVideo.videoTilePrefab = tilePrefab;
         listManager.spawnVideo.videoParent = listContent.transform;
 
         GameObject navigator = Make("Navigator", prefabs);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityWebRequest: "file://" URLs are read from disk and other URLs are handed
 // to HttpClient, off the frame loop; the operation completes on the loop in a later frame.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -16,7 +17,7 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler;
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        readonly System.Collections.Generic.List<(string, string)> headers = new System.Collections.Generic.List<(string, string)>();
+        readonly List<(string, string)> headers = new List<(string, string)>();
 
         public enum Result
         {

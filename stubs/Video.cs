@@ -59,9 +59,9 @@ namespace UnityEngine.Video
             probe.RedirectStandardError = true;
             using (Process process = Process.Start(probe))
             {
-                string output = process.StandardOutput.ReadToEnd();
+                JObject probed = JObject.Parse(process.StandardOutput.ReadToEnd());
                 process.WaitForExit();
-                JToken stream = JObject.Parse(output)["streams"]?.First;
+                JToken stream = probed["streams"]?.First;
                 if (process.ExitCode != 0 || stream == null)
                 {
                     return;
@@ -71,7 +71,7 @@ namespace UnityEngine.Video
                 width = (uint)stream["width"];
                 height = (uint)stream["height"];
                 string frames = (string)stream["nb_frames"];
-                double duration = double.Parse((string)JObject.Parse(output)["format"]["duration"], CultureInfo.InvariantCulture);
+                double duration = double.Parse((string)probed["format"]["duration"], CultureInfo.InvariantCulture);
                 frameCount = frames != null ? ulong.Parse(frames) : (ulong)Math.Round(duration * frameRate);
                 isPrepared = true;
             }
