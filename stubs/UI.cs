@@ -242,7 +242,6 @@ namespace UnityEngine.UI
     public class ScrollRect : MonoBehaviour
     {
         public Vector2 normalizedPosition;
-        internal bool dragging;
 
         public void OnScroll(PointerEventData data)
         {
@@ -251,14 +250,13 @@ namespace UnityEngine.UI
             normalizedPosition.y = System.Math.Clamp(normalizedPosition.y, 0, 1);
         }
 
+        // The drag is taken; the stand-in has no inertia or content to move
         public void OnInitializePotentialDrag(PointerEventData data)
         {
-            dragging = false;
         }
 
         public void OnBeginDrag(PointerEventData data)
         {
-            dragging = true;
         }
 
         internal override bool OnEvent(EventTriggerType type, PointerEventData data)
