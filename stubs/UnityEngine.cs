@@ -154,11 +154,6 @@ namespace UnityEngine
             get { return activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         internal void Attach(Component component)
         {
             component.gameObject = this;
