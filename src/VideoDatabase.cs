@@ -200,12 +200,20 @@ public class VideoDatabase : MonoBehaviour
 
     public IEnumerator SetVideoLengths(List<Video> videoList)
     {
+        //A file that can't be prepared reports an error and is skipped, not waited for
+        bool failed = false;
+        player.errorReceived += (source, message) => { failed = true; };
 
         foreach (var video in videoList)
         {
+            failed = false;
             player.url = "file://" + video.videoPath;
             player.Prepare();
-            yield return new WaitUntil(() => player.isPrepared);
+            yield return new WaitUntil(() => player.isPrepared || failed);
+            if (failed)
+            {
+                continue;
+            }
 
             video.videoLength = convertToTimerFormat(ConvertFrameToSeconds((float)player.frameRate, (float)player.frameCount));
             video.videoHeight = player.height;

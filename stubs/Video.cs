@@ -12,6 +12,8 @@ namespace UnityEngine.Video
     public class VideoPlayer : Behaviour
     {
         public bool playOnAwake = true;
+        public delegate void ErrorEventHandler(VideoPlayer source, string message);
+        public event ErrorEventHandler errorReceived;
         string urlValue;
         readonly Dictionary<ushort, float> volumes = new Dictionary<ushort, float>();
         readonly Dictionary<ushort, bool> mutes = new Dictionary<ushort, bool>();
@@ -45,7 +47,7 @@ namespace UnityEngine.Video
             get { return frameRate > 0 ? frameCount / frameRate : 0; }
         }
 
-        // A file that ffprobe can't read stays unprepared
+        // A file that ffprobe can't read stays unprepared and reports an error
         public void Prepare()
         {
             if (isPrepared || string.IsNullOrEmpty(url))
@@ -64,6 +66,7 @@ namespace UnityEngine.Video
                 JToken stream = probed["streams"]?.First;
                 if (process.ExitCode != 0 || stream == null)
                 {
+                    errorReceived?.Invoke(this, "Can't read " + url);
                     return;
                 }
                 string[] rate = ((string)stream["avg_frame_rate"]).Split('/');

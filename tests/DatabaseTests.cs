@@ -59,14 +59,16 @@ public class DatabaseTests : SceneTest
     }
 
     [Fact]
-    public void AFileThatCantBeReadIsShownWithoutLengthAndTheStartEnds()
+    public void AFileThatCantBeReadIsShownWithoutLengthAndTheVideosAfterItGetTheirs()
     {
         File.WriteAllText(Path.Combine(videos, "Broken.mp4"), "not a video");
+        Video("Sub/Cat.mp4");
         Config();
         Scene scene = Start();
-        VideoLocation tile = scene.videos.GetComponentInChildren<VideoLocation>();
-        Assert.Equal("Broken", tile.videoTitle.text);
-        Assert.Null(tile.videoLength.text);
+        VideoLocation[] tiles = scene.videos.GetComponentsInChildren<VideoLocation>();
+        Assert.Equal(new[] { "Cat", "Broken" }, Titles(scene.videos));
+        Assert.Null(tiles[1].videoLength.text);
+        Assert.Equal("0:02", tiles[0].videoLength.text);
     }
 
     [Fact]
