@@ -1,6 +1,6 @@
 /*
  * Fetches a token from the URL in awsURL with a GET request that carries fixed signing headers,
- * then parses the JSON reply into the PatreonToken held in tokens. The request completes
+ * then parses a successful JSON reply into the PatreonToken held in tokens. The request completes
  * asynchronously, so the token is only available after the reply arrives.
  */
 using UnityEngine;
@@ -25,10 +25,13 @@ public class API : MonoBehaviour
         uwr.downloadHandler = new DownloadHandlerBuffer();
 
         // tokens is assigned only inside this completion handler, so reading it right after
-        // GetTokenFromAPI returns still gives the previous value.
+        // GetTokenFromAPI returns still gives the previous value. A failed request keeps it too.
         uwr.SendWebRequest().completed += (pOperation) =>
         {
-            tokens = JsonUtility.FromJson<PatreonToken>(uwr.downloadHandler.text);
+            if (uwr.result == UnityWebRequest.Result.Success)
+            {
+                tokens = JsonUtility.FromJson<PatreonToken>(uwr.downloadHandler.text);
+            }
         };
     }
 

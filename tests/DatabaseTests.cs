@@ -159,7 +159,7 @@ public class DatabaseTests : SceneTest
     }
 
     [Fact]
-    public void TokenIsFetchedWithTheSigningHeadersAndFilledInALaterFrame()
+    public void TokenIsFetchedWithTheSigningHeadersFilledInALaterFrameAndKeptOnAnErrorReply()
     {
         var port = new TcpListener(IPAddress.Loopback, 0);
         port.Start();
@@ -168,14 +168,18 @@ public class DatabaseTests : SceneTest
         using var server = new HttpListener();
         server.Prefixes.Add(url);
         server.Start();
-        Task<WebHeaderCollection> served = server.GetContextAsync().ContinueWith(request =>
+        Task<WebHeaderCollection> Serve(int status, string body)
         {
-            HttpListenerContext context = request.Result;
-            byte[] reply = System.Text.Encoding.UTF8.GetBytes("{\"access_token\": \"abc\", \"token_type\": \"Bearer\"}");
-            context.Response.OutputStream.Write(reply);
-            context.Response.Close();
-            return (WebHeaderCollection)context.Request.Headers;
-        });
+            return server.GetContextAsync().ContinueWith(request =>
+            {
+                HttpListenerContext context = request.Result;
+                context.Response.StatusCode = status;
+                context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes(body));
+                context.Response.Close();
+                return (WebHeaderCollection)context.Request.Headers;
+            });
+        }
+        Task<WebHeaderCollection> served = Serve(200, "{\"access_token\": \"abc\", \"token_type\": \"Bearer\"}");
 
         Engine.Reset();
         API api = new GameObject("API").AddComponent<API>();
@@ -190,6 +194,12 @@ public class DatabaseTests : SceneTest
         Assert.StartsWith("AWS4-HMAC-SHA256 Credential=YOUR_ACCESS_KEY_ID/20210601/", headers["Authorization"]);
         Assert.Equal("20210601T141722Z", headers["X-Amz-Date"]);
         Assert.Equal("beaead3198f7da1e70d03ab969765e0821b24fc913697e929e726aeaebf0eba3", headers["X-Amz-Content-Sha256"]);
+
+        // An error reply leaves the token as it was
+        Serve(500, "{\"access_token\": \"error\"}");
+        api.GetTokenFromAPI();
+        Engine.RunUntilIdle();
+        Assert.Equal("abc", api.tokens.access_token);
     }
 
     [Fact]
