@@ -32,6 +32,7 @@ public class API : MonoBehaviour
             {
                 tokens = JsonUtility.FromJson<PatreonToken>(uwr.downloadHandler.text);
             }
+            uwr.Dispose();
         };
     }
 
