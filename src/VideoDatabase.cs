@@ -130,11 +130,11 @@ public class VideoDatabase : MonoBehaviour
                 fileToBeSorted.dateTime = dateTime;
                 fileToBeSorted.searchTerms = seperateWords;
 
-                if (file.ToString().Contains(".mp4") || file.ToString().Contains(".mkv"))
+                if (file.Extension.ToLower().Contains(".mp4") || file.Extension.ToLower().Contains(".mkv"))
                 {
                     videoFilesToBeSorted.Add(fileToBeSorted);
                 }
-                if (file.ToString().Contains(".jpg") || file.ToString().Contains(".png"))
+                if (file.Extension.ToLower().Contains(".jpg") || file.Extension.ToLower().Contains(".png"))
                 {
                     thumbnailFilesToBeSorted.Add(fileToBeSorted);
                 }

@@ -30,10 +30,11 @@ public class DatabaseTests : SceneTest
     public void ScanFindsVideosInSubfoldersWithThumbnailsLengthsAndHeights()
     {
         string cat = Video("Cat Video.mp4");
-        Video("Sub/Deeper/Dog Trip.mkv", "1280x720");
+        Video("Sub/Deeper/Dog Trip.MKV", "1280x720");
         Thumbnail("Sub/Dog on a Trip.jpg");
-        Thumbnail("Cat.png");
+        Thumbnail("Cat.PNG");
         File.WriteAllText(Path.Combine(videos, "notes.txt"), "not a video");
+        File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(videos, "Old.mp4 copies")).FullName, "list.txt"), "");
         Config();
         VideoDatabase database = Start().videoDatabase;
 
@@ -41,7 +42,7 @@ public class DatabaseTests : SceneTest
         Video catVideo = database.videos.Single(v => v.videoName == "Cat Video");
         Video dogTrip = database.videos.Single(v => v.videoName == "Dog Trip");
         Assert.Equal(File.GetCreationTime(cat).ToString(), catVideo.YearMonthDayHourMinute);
-        Assert.EndsWith("Cat.png", catVideo.thumbnailName);
+        Assert.EndsWith("Cat.PNG", catVideo.thumbnailName);
         Assert.EndsWith("Dog on a Trip.jpg", dogTrip.thumbnailName);
         Assert.Equal("0:02", dogTrip.videoLength);
         Assert.Equal(720, dogTrip.videoHeight);
