@@ -84,6 +84,9 @@ public class VideoDatabase : MonoBehaviour
     public void UpdateDatabase()
     {
         if (!Directory.Exists(databaseFolderPath)) { return; }
+        //Stop a length pass still running from the last scan before its list is cleared
+        StopAllCoroutines();
+        if (player) { Destroy(player); }
         GetAllFileNamesInDatabaseFolder();
         SortFilesIntoVideos();
 

@@ -89,7 +89,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.finished || !c.owner || !c.owner.gameObject.activeInHierarchy);
             foreach (Coroutine coroutine in coroutines.ToList())
             {
-                if (coroutine.lastFrame != frameCount && Ready(coroutine.routine.Current))
+                if (!coroutine.finished && coroutine.lastFrame != frameCount && Ready(coroutine.routine.Current))
                 {
                     Advance(coroutine);
                 }

@@ -344,6 +344,14 @@ namespace UnityEngine
             }
             return coroutine;
         }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine coroutine in Engine.coroutines.Where(c => c.owner == this))
+            {
+                coroutine.finished = true;
+            }
+        }
     }
 
     public class YieldInstruction
