@@ -121,7 +121,7 @@ public class VideoDatabase : MonoBehaviour
 
             foreach (var file in files)
             {
-                string fileName = file.Name.Substring(0, file.Name.Length - 4);
+                string fileName = Path.GetFileNameWithoutExtension(file.Name);
                 string filePath = file.FullName;
                 string dateTime = file.CreationTime.ToString();
 
