@@ -57,7 +57,7 @@ public class VideoControls : MonoBehaviour
         curFrame = Mathf.RoundToInt((float)videoPlayer.frameCount * slider.value);
         seekCurFrame = videoPlayer.frame;
         seekSetFrame = Mathf.RoundToInt((float)videoPlayer.frameCount * slider.value);
-        videoPlayer.time = Mathf.RoundToInt((float)videoPlayer.length * slider.value); ;
+        videoPlayer.time = videoPlayer.length * slider.value;
         
         seeking = true;
         seekingBackground.SetActive(true);
