@@ -2,7 +2,7 @@
  * Forwards scroll and drag input from this object to the ScrollRects among its parents, so scroll
  * views still respond when the pointer starts on this element. Start gathers those ScrollRects and
  * registers Scroll and InitializePotentialDrag entries on this object's EventTrigger. A scroll
- * goes only to the last ScrollRect in the list, while a drag start is handed to each one in turn.
+ * goes only to the innermost ScrollRect, while a drag start is handed to each one in turn.
  * Update only records the EventSystem's current selection in curSelectedObject.
  */
 using System.Collections.Generic;
@@ -43,11 +43,11 @@ public class ScrollRectRedirect : MonoBehaviour
 
     private void OnScrollDelegate(PointerEventData eventData)
     {
-        //Refresh scrollrect list, so that the innermost scrollrect is there. Index at the last element of the list
+        //Refresh scrollrect list, so that the innermost scrollrect is there. Nearest first, so it is the first element of the list
         scrollRects = GetComponentsInParent<ScrollRect>().ToList();
-        // The list is fetched again on each scroll; with no ScrollRect among the parents, this
-        // index would be -1 and the access would throw.
-        var innerScrollRect = scrollRects[scrollRects.Count - 1];
+        // The list is fetched again on each scroll; with no ScrollRect among the parents, it is
+        // empty and the access would throw.
+        var innerScrollRect = scrollRects[0];
         //Set the selectedobject as the innerscrollrect, change scroll rect values
         EventSystem.current.SetSelectedGameObject(innerScrollRect.gameObject);
         innerScrollRect.OnScroll(eventData);

@@ -102,7 +102,7 @@ public class NavigatorTests : SceneTest
     }
 
     [Fact]
-    public void ScrollOverATileGoesToTheLastScrollRectOfItsParents()
+    public void ScrollOverATileGoesToTheInnermostScrollRectAndADragToTheLast()
     {
         Scene scene = StartWithVideos(Lists);
         GameObject page = OpenPage(scene, 1);
@@ -111,9 +111,9 @@ public class NavigatorTests : SceneTest
         ScrollRect listScroll = tile.GetComponentInParent<ScrollRect>();
 
         HostInput.Send(tile, EventTriggerType.Scroll, new PointerEventData(EventSystem.current) { scrollDelta = new Vector2(0, 0.25f) });
-        Assert.Equal(0.25f, pageScroll.normalizedPosition.y);
-        Assert.Equal(0, listScroll.normalizedPosition.y);
-        Assert.Equal(pageScroll.gameObject, EventSystem.current.currentSelectedGameObject);
+        Assert.Equal(0.25f, listScroll.normalizedPosition.y);
+        Assert.Equal(0, pageScroll.normalizedPosition.y);
+        Assert.Equal(listScroll.gameObject, EventSystem.current.currentSelectedGameObject);
 
         var drag = new PointerEventData(EventSystem.current);
         HostInput.Send(tile, EventTriggerType.InitializePotentialDrag, drag);
