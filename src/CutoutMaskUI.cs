@@ -1,19 +1,27 @@
 /*
- * An Image that renders with a new copy of its material on each access, with the stencil test set
- * to NotEqual so it draws only where the stencil differs.
+ * An Image that renders with a copy of its material, made again only when that material changes,
+ * with the stencil test set to NotEqual so it draws only where the stencil differs.
  */
 using UnityEngine;
 using UnityEngine.UI;
 
 public class CutoutMaskUI : Image
 {
+    Material baseMaterial;
+    Material cutoutMaterial;
+
     public override Material materialForRendering
     {
         get
         {
-            Material material = new Material(base.materialForRendering);
-            material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
-            return material;
+            if (cutoutMaterial == null || baseMaterial != base.materialForRendering)
+            {
+                if (cutoutMaterial != null) { Destroy(cutoutMaterial); }
+                baseMaterial = base.materialForRendering;
+                cutoutMaterial = new Material(baseMaterial);
+                cutoutMaterial.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+            }
+            return cutoutMaterial;
         }
     }
 }

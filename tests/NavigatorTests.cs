@@ -121,13 +121,13 @@ public class NavigatorTests : SceneTest
     }
 
     [Fact]
-    public void CutoutMaskRendersWithACopyWhoseStencilIsNotEqual()
+    public void CutoutMaskRendersWithOneCopyWhoseStencilIsNotEqual()
     {
         Scene scene = StartWithVideos();
         CutoutMaskUI frame = scene.videos.GetComponentInChildren<CutoutMaskUI>();
         Material material = frame.materialForRendering;
         Assert.Equal((int)CompareFunction.NotEqual, material.GetInt("_StencilComp"));
-        Assert.NotSame(material, frame.materialForRendering);
+        Assert.Same(material, frame.materialForRendering);
         Assert.Equal(0, new GameObject().AddComponent<Image>().materialForRendering.GetInt("_StencilComp"));
     }
 }
