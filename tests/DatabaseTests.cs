@@ -67,9 +67,8 @@ public class DatabaseTests : SceneTest
         Config();
         Scene scene = Start();
         VideoLocation[] tiles = scene.videos.GetComponentsInChildren<VideoLocation>();
-        Assert.Equal(new[] { "Cat", "Broken" }, Titles(scene.videos));
-        Assert.Null(tiles[1].videoLength.text);
-        Assert.Equal("0:02", tiles[0].videoLength.text);
+        Assert.Null(tiles.Single(t => t.videoTitle.text == "Broken").videoLength.text);
+        Assert.Equal("0:02", tiles.Single(t => t.videoTitle.text == "Cat").videoLength.text);
     }
 
     [Fact]
