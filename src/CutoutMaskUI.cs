@@ -14,10 +14,11 @@ public class CutoutMaskUI : Image
     {
         get
         {
-            if (cutoutMaterial == null || baseMaterial != base.materialForRendering)
+            Material material = base.materialForRendering;
+            if (cutoutMaterial == null || baseMaterial != material)
             {
                 if (cutoutMaterial != null) { Destroy(cutoutMaterial); }
-                baseMaterial = base.materialForRendering;
+                baseMaterial = material;
                 cutoutMaterial = new Material(baseMaterial);
                 cutoutMaterial.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
             }
