@@ -29,9 +29,9 @@ public class NavigatorManager : MonoBehaviour
             //Instantiate a Navigator
             GameObject navigator = Instantiate(navigatorPrefab, navigatorContainer.transform);
             //Instantiate a navigator button
-            GameObject navigatorButton = Instantiate(navigatorButtonPrefab, navigatorButtonContainer.transform.transform);
+            GameObject navigatorButton = Instantiate(navigatorButtonPrefab, navigatorButtonContainer.transform);
             //Put the button that was last before this one back at the end
-            navigatorButtonContainer.transform.GetChild(navigatorButtonContainer.transform.childCount - 2).transform.SetAsLastSibling();
+            navigatorButtonContainer.transform.GetChild(navigatorButtonContainer.transform.childCount - 2).SetAsLastSibling();
             //Set navigator index
             NavigatorProperties navProps = navigator.GetComponent<NavigatorProperties>();
             // Example: with 3 existing windows, the first nav gets navigatorIndex 0 and its button

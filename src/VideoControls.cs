@@ -54,9 +54,9 @@ public class VideoControls : MonoBehaviour
 
     public void StoppedDragging()
     {
-        curFrame = Mathf.RoundToInt((float)videoPlayer.frameCount * slider.value);
+        curFrame = Mathf.RoundToInt(videoPlayer.frameCount * slider.value);
         seekCurFrame = videoPlayer.frame;
-        seekSetFrame = Mathf.RoundToInt((float)videoPlayer.frameCount * slider.value);
+        seekSetFrame = Mathf.RoundToInt(videoPlayer.frameCount * slider.value);
         videoPlayer.time = videoPlayer.length * slider.value;
         
         seeking = true;
@@ -75,7 +75,7 @@ public class VideoControls : MonoBehaviour
 
     public void UpdateTimer()
     {
-        timer.text = convertToTimerFormat((float)videoPlayer.time) + " / " + convertToTimerFormat(ConvertFrameToSeconds((float)videoPlayer.frameRate, (float)videoPlayer.frameCount));
+        timer.text = convertToTimerFormat((float)videoPlayer.time) + " / " + convertToTimerFormat(ConvertFrameToSeconds(videoPlayer.frameRate, videoPlayer.frameCount));
     }
 
     public float ConvertFrameToSeconds(float frameRate, float totalFrames)

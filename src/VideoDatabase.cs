@@ -218,14 +218,14 @@ public class VideoDatabase : MonoBehaviour
                 continue;
             }
 
-            video.videoLength = convertToTimerFormat(ConvertFrameToSeconds((float)player.frameRate, (float)player.frameCount));
+            video.videoLength = convertToTimerFormat(ConvertFrameToSeconds(player.frameRate, player.frameCount));
             video.videoHeight = player.height;
 
             foreach (var thing in video.spawnedTiles)
             {
                 if (thing)
                 {
-                    thing.GetComponent<VideoLocation>().videoLength.text = convertToTimerFormat(ConvertFrameToSeconds((float)player.frameRate, (float)player.frameCount));
+                    thing.GetComponent<VideoLocation>().videoLength.text = convertToTimerFormat(ConvertFrameToSeconds(player.frameRate, player.frameCount));
                 }
             }
         }

@@ -24,7 +24,7 @@ public class VideoLocation : MonoBehaviour
         {
             if (image.gameObject.tag == "PlayPause")
             {
-                image.GetComponent<SwitchImages>().SetImage(0);
+                image.SetImage(0);
             }
         }
         GetComponentInParent<PlayVideo>().PlayVideoFile(videoFileName, isURL);
