@@ -31,10 +31,10 @@ public class Fullscreen : MonoBehaviour
     public void OnPointerDownDelegate(PointerEventData data)
     {
         //Set Screen Mode to fullscreen
-        Animator seekBar = GetComponentInParent<Animator>();
-        if (seekBar.GetBool("ReduceScale"))
+        Animator videoScalerAnimator = GetComponentInParent<Animator>();
+        if (videoScalerAnimator.GetBool("ReduceScale"))
         {
-            seekBar.SetBool("ReduceScale", false);
+            videoScalerAnimator.SetBool("ReduceScale", false);
             //Store resolution at which the game is windowed
             windowedHeight = Screen.height;
             windowedWidth = Screen.width;
@@ -48,7 +48,7 @@ public class Fullscreen : MonoBehaviour
         //Set Screen Mode to windowed
         Vector2 windowedResolution = globalProperties.GetWindowedResolution();
         Screen.SetResolution((int)windowedResolution.x, (int)windowedResolution.y, false);
-        seekBar.SetBool("ReduceScale", true);
+        videoScalerAnimator.SetBool("ReduceScale", true);
         Screen.fullScreen = false;
         Debug.Log(windowedResolution.x + " x " + windowedResolution.y);
     }

@@ -37,8 +37,8 @@ public class JSONConfigFile : MonoBehaviour
 
     public void ReadInConfigFile()
     {
-        string fileNameInDirectory = File.ReadAllText(Application.streamingAssetsPath + "/" + configFileName);
-        ConfigFileOutput configFileOutput = JsonUtility.FromJson<ConfigFileOutput>(fileNameInDirectory);
+        string configJson = File.ReadAllText(Application.streamingAssetsPath + "/" + configFileName);
+        ConfigFileOutput configFileOutput = JsonUtility.FromJson<ConfigFileOutput>(configJson);
         //Set video database folder path and navigators from the config
         videoDatabase.databaseFolderPath = configFileOutput.rootFolderPath;
         // The database's navigator list is replaced by the deserialized list, not merged into it.
