@@ -165,16 +165,16 @@ public class VideoDatabase : MonoBehaviour
                 }
 
 
-            Video format = new Video();
-            format.videoName = file.fileName;
-            format.videoPath = file.filePath;
-            format.sepTags = file.searchTerms;
+            Video video = new Video();
+            video.videoName = file.fileName;
+            video.videoPath = file.filePath;
+            video.sepTags = file.searchTerms;
             if (thumbnailFilesToBeSorted.Count > 0)
             {
-                format.thumbnailName = thumbnailFilesToBeSorted.OrderByDescending(e => e.matchLikelyhood).ToList()[0].filePath;
+                video.thumbnailName = thumbnailFilesToBeSorted.OrderByDescending(e => e.matchLikelyhood).ToList()[0].filePath;
             }
-            format.YearMonthDayHourMinute = file.dateTime;
-            videos.Add(format);
+            video.YearMonthDayHourMinute = file.dateTime;
+            videos.Add(video);
                 }
     }
 
@@ -221,11 +221,11 @@ public class VideoDatabase : MonoBehaviour
             video.videoLength = convertToTimerFormat(ConvertFrameToSeconds(player.frameRate, player.frameCount));
             video.videoHeight = player.height;
 
-            foreach (var thing in video.spawnedTiles)
+            foreach (var tile in video.spawnedTiles)
             {
-                if (thing)
+                if (tile)
                 {
-                    thing.GetComponent<VideoLocation>().videoLength.text = convertToTimerFormat(ConvertFrameToSeconds(player.frameRate, player.frameCount));
+                    tile.GetComponent<VideoLocation>().videoLength.text = convertToTimerFormat(ConvertFrameToSeconds(player.frameRate, player.frameCount));
                 }
             }
         }
