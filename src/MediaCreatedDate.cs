@@ -38,13 +38,12 @@ public class MediaCreatedDate : MonoBehaviour
     private void ConvertToString(string hex)
     {
         var output = new StringBuilder();
-        foreach (var bytess in hex.Split('-'))
+        foreach (var hexByte in hex.Split('-'))
         {
-            int num = Convert.ToInt32(bytess, 16);
-            string chara = char.ConvertFromUtf32(num);
+            int num = Convert.ToInt32(hexByte, 16);
             if(num != 0)
             {
-            output.Append(chara);
+            output.Append(char.ConvertFromUtf32(num));
             }
         }
         Debug.Log(output);

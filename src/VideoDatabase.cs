@@ -184,13 +184,10 @@ public class VideoDatabase : MonoBehaviour
         {
             if (System.IO.File.Exists(file.filePath))
             {
-                string filePath = file.filePath;
-
-
                 DateTime result = DateTime.ParseExact(file.dateTime, "G", null);
-                File.SetCreationTime(filePath, result);
-                File.SetLastWriteTime(filePath, result);
-                File.SetLastAccessTime(filePath, result);
+                File.SetCreationTime(file.filePath, result);
+                File.SetLastWriteTime(file.filePath, result);
+                File.SetLastAccessTime(file.filePath, result);
             }
         }
     }
